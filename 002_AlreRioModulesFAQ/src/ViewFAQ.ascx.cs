@@ -13,7 +13,6 @@ using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Modules.Actions;
 using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
-using DotNetNuke.UI.Skins.Controls;
 
 using AlreRio.Modules.FAQ.Components;
 

@@ -8,10 +8,8 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using DotNetNuke.Common;
-using DotNetNuke.Entities.Portals;
 using DotNetNuke.Security;
 using DotNetNuke.Services.Exceptions;
-using DotNetNuke.UI.Skins.Controls;
 using DotNetNuke.Services.Localization;
 using AlreRio.Modules.CityTaxLocator.Components;
 

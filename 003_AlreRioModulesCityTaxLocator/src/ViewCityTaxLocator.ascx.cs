@@ -14,12 +14,8 @@ using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Security;
 using AlreRio.Modules.CityTaxLocator.Components;
-using DotNetNuke.UI.Skins.Controls;
-using DotNetNuke.Entities.Portals;
-using DotNetNuke.Instrumentation;
 using DotNetNuke.Common;
 using DotNetNuke.Entities.Modules;
-using DotNetNuke.Services.FileSystem;
 using DotNetNuke.UI.WebControls;
 
 namespace AlreRio.Modules.CityTaxLocator

@@ -15,7 +15,6 @@ using DotNetNuke.Services.Localization;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Modules.Actions;
 using DotNetNuke.Common.Utilities;
-using DotNetNuke.UI.Utilities;
 
 using AlreRio.Modules.FAQ.Components;
 

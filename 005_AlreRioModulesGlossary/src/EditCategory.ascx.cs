@@ -12,7 +12,6 @@ using DotNetNuke.Common;
 using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Modules.Actions;
-using DotNetNuke.Entities.Portals;
 using DotNetNuke.Services.Localization;
 using DotNetNuke.Security;
 
@@ -49,7 +48,9 @@ namespace AlreRio.Modules.Glossary
             };
             mCategoryGridView.SelectedIndexChanged += delegate(Object s, EventArgs e1)
             {
+                // need to databind here for details to be populated
                 mCategoryDetailsView.Visible = true;
+                mCategoryDetailsView.DataBind();
             };
             cmdInsert.Click += delegate(Object s, EventArgs e1)
             {

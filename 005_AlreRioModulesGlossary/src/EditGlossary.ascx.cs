@@ -12,7 +12,6 @@ using DotNetNuke.Common;
 using DotNetNuke.Services.Exceptions;
 using DotNetNuke.Entities.Modules;
 using DotNetNuke.Entities.Modules.Actions;
-using DotNetNuke.Entities.Portals;
 using DotNetNuke.Services.Localization;
 
 using AlreRio.Modules.Glossary.Components;

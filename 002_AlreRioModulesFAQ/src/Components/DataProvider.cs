@@ -3,9 +3,9 @@ using AlreRio.Common;
 namespace AlreRio.Modules.FAQ.Components
 {
     /// <summary>
-    /// Abstract and empty, so every data operation comes from TransDataProvider.
+    /// The constructor half of the FAQ data provider; the data operations are declared in the other part.
     /// </summary>
-    public abstract class DataProvider : TransDataProvider
+    public abstract partial class DataProvider : TransDataProvider
     {
         #region Constructors
         protected DataProvider()

@@ -6,7 +6,7 @@ namespace AlreRio.Modules.FAQ.Components
     /// Abstract data access for the module; the concrete class is chosen at run time through
     /// DotNetNuke's provider reflection under the "data" type.
     /// </summary>
-    public abstract class DataProvider:AlreRio.Common.TransDataProvider
+    public abstract partial class DataProvider:AlreRio.Common.TransDataProvider
     {
 		#region Shared/Static Methods
 		

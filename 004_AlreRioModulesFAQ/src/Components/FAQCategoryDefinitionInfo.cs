@@ -1,34 +1,11 @@
 namespace AlreRio.Modules.FAQ.Components
 {
-    public class FAQCategoryDefinitionInfo
+    public partial class FAQCategoryDefinitionInfo
     {
-        public FAQCategoryDefinitionInfo()
-        { 
-        }
-
-        public FAQCategoryDefinitionInfo(long categoryDefinitionID, string categoryName)
+        public FAQCategoryDefinitionInfo(long categoryDefinitionID, string categoryName) : this()
         {
-            _categoryDefinitionID = categoryDefinitionID;
-            _categoryName = categoryName;
-        }
-
-        private long _categoryDefinitionID;
-
-        public long CategoryDefinitionID
-        {
-            get{ return _categoryDefinitionID;}
-            set{ _categoryDefinitionID = value;}
-        }
-
-        /// <summary>
-        /// Starts empty rather than null so a default-constructed definition has a usable name.
-        /// </summary>
-        private string _categoryName = string.Empty;
-
-        public string CategoryName
-        {
-            get{ return _categoryName;}
-            set{_categoryName = value;}
+            CategoryDefinitionID = categoryDefinitionID;
+            CategoryName = categoryName;
         }
     }
 }

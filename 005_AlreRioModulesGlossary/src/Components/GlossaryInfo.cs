@@ -1,6 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using System.Data.Linq.Mapping;
+using System.Linq;
 
 using DotNetNuke.Entities.Modules;
 
@@ -10,6 +12,7 @@ namespace AlreRio.Modules.Glossary.Components
     /// Holds one glossary term. Term and Definition default to empty strings and Categories to an
     /// empty list, but each setter accepts null.
     /// </summary>
+    [Table(Name = "dbo.AlreRio_Glossary")]
     public class GlossaryInfo
     {
         #region Private Fields
@@ -42,30 +45,35 @@ namespace AlreRio.Modules.Glossary.Components
 
         #region Public Properties
 
+        [Column(Storage = "_glossaryID", AutoSync = AutoSync.OnInsert, DbType = "BigInt NOT NULL IDENTITY", IsPrimaryKey = true, IsDbGenerated = true)]
         public long GlossaryID
         {
             get { return _glossaryID; }
             set { _glossaryID = value; }
         }
 
+        [Column(Storage = "_term", DbType = "NVarChar(200) NOT NULL", CanBeNull = false)]
         public string Term
         {
             get { return _term; }
             set { _term = value; }
         }
 
+        [Column(Storage = "_definition", DbType = "NVarChar(4000) NOT NULL", CanBeNull = false)]
         public string Definition
         {
             get { return _definition; }
             set { _definition = value; }
         }
 
+        [Column(Storage = "_moduleID", DbType = "Int NOT NULL")]
         public int ModuleID
         {
             get { return _moduleID; }
             set { _moduleID = value; }
         }
 
+        [Column(Storage = "_dateTimeStamp", DbType = "DateTime NOT NULL")]
         public DateTime DateTimeStamp
         {
             get { return _dateTimeStamp; }
@@ -110,7 +118,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossary(moduleID);
+                return datamanager.ListGlossary(moduleID).ToList();
             }
             finally
             {
@@ -128,7 +136,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryByFilter(moduleID, filter);
+                return datamanager.ListGlossaryByFilter(moduleID, filter).ToList();
             }
             finally
             {
@@ -146,7 +154,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryByFilterAndCategory(moduleID, filter, glossaryCategoryDefinitionID);
+                return datamanager.ListGlossaryByFilterAndCategory(moduleID, filter, glossaryCategoryDefinitionID).ToList();
             }
             finally
             {
@@ -161,7 +169,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryByCategory(moduleID, glossaryCategoryDefinitionID);
+                return datamanager.ListGlossaryByCategory(moduleID, glossaryCategoryDefinitionID).ToList();
             }
             finally
             {
@@ -179,7 +187,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryByLetter(moduleID, letter);
+                return datamanager.ListGlossaryByLetter(moduleID, letter).ToList();
             }
             finally
             {
@@ -230,7 +238,8 @@ namespace AlreRio.Modules.Glossary.Components
             {
 
                 DataManager datamanager = new DataManager(objProvider);
-                datamanager.UpdateGlossary(objGlossary);
+                datamanager.UpdateGlossary(objGlossary.GlossaryID, objGlossary.Term, objGlossary.Definition, objGlossary.ModuleID, DateTime.Now);
+                datamanager.ReCreateGlossaryCategory(objGlossary);
                 objProvider.Commit();
                 _commitSucceded = true;
             }
@@ -256,7 +265,7 @@ namespace AlreRio.Modules.Glossary.Components
             {
 
                 DataManager datamanager = new DataManager(objProvider);
-                datamanager.DeleteGlossary(objGlossary);
+                datamanager.DeleteGlossary(objGlossary.GlossaryID);
                 objProvider.Commit();
                 _commitSucceded = true;
             }
@@ -297,7 +306,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryCategory();
+                return datamanager.ListGlossaryCategory().ToList();
             }
             finally
             {
@@ -312,7 +321,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.GetByGlossary(glossaryID);
+                return datamanager.GetGlossaryCategoryByGlossary(glossaryID).FirstOrDefault();
             }
             finally
             {
@@ -327,7 +336,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.GetByGlossaryCategoryDefinition(glossaryCategoryDefinitionID);
+                return datamanager.GetGlossaryCategoryByGlossaryCategoryDefinition(glossaryCategoryDefinitionID).FirstOrDefault();
             }
             finally
             {
@@ -371,7 +380,7 @@ namespace AlreRio.Modules.Glossary.Components
             {
 
                 DataManager datamanager = new DataManager(objProvider);
-                datamanager.UpdateGlossaryCategory(objGlossaryCategory);
+                datamanager.UpdateGlossaryCategory(objGlossaryCategory.GlossaryCategoryID, objGlossaryCategory.GlossaryID, objGlossaryCategory.GlossaryCategoryDefinitionID);
                 objProvider.Commit();
                 _commitSucceded = true;
             }
@@ -440,7 +449,7 @@ namespace AlreRio.Modules.Glossary.Components
             try
             {
                 DataManager datamanager = new DataManager(objProvider);
-                return datamanager.ListGlossaryCategoryDefinition();
+                return datamanager.ListGlossaryCategoryDefinition().ToList();
             }
             finally
             {
@@ -484,7 +493,7 @@ namespace AlreRio.Modules.Glossary.Components
             {
 
                 DataManager datamanager = new DataManager(objProvider);
-                datamanager.UpdateGlossaryCategoryDefinition(objGlossaryCategoryDefinition);
+                datamanager.UpdateGlossaryCategoryDefinition(objGlossaryCategoryDefinition.GlossaryCategoryDefinitionID, objGlossaryCategoryDefinition.CategoryName);
                 objProvider.Commit();
                 _commitSucceded = true;
             }
@@ -507,7 +516,7 @@ namespace AlreRio.Modules.Glossary.Components
             {
 
                 DataManager datamanager = new DataManager(objProvider);
-                datamanager.DeleteGlossaryCategoryDefinition(objGlossaryCategoryDefinition);
+                datamanager.DeleteGlossaryCategoryDefinition(objGlossaryCategoryDefinition.GlossaryCategoryDefinitionID);
                 objProvider.Commit();
                 _commitSucceded = true;
             }

@@ -51,14 +51,14 @@ namespace AlreRio.Modules.Glossary.Components
             get { return GetTable<GlossaryInfo>(); }
         }
 
-        public Table<GlossaryCategory> GlossaryCategories
+        public Table<GlossaryCategoryInfo> GlossaryCategories
         {
-            get { return GetTable<GlossaryCategory>(); }
+            get { return GetTable<GlossaryCategoryInfo>(); }
         }
 
-        public Table<GlossaryCategoryDefinition> GlossaryCategoryDefinitions
+        public Table<GlossaryCategoryDefinitionInfo> GlossaryCategoryDefinitions
         {
-            get { return GetTable<GlossaryCategoryDefinition>(); }
+            get { return GetTable<GlossaryCategoryDefinitionInfo>(); }
         }
     }
 }

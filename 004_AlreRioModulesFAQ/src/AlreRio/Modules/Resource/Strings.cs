@@ -64,5 +64,32 @@ namespace AlreRio.Modules.Resource {
                 return ResourceManager.GetString("E_ConcurrencyException", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The data file is not in the expected format..
+        /// </summary>
+        internal static string InvalidFormat {
+            get {
+                return ResourceManager.GetString("InvalidFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to STATE NAME.
+        /// </summary>
+        internal static string StartTag {
+            get {
+                return ResourceManager.GetString("StartTag", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The line number lies before the current line of the data file..
+        /// </summary>
+        internal static string StateBlockManager_InvalidLineNum {
+            get {
+                return ResourceManager.GetString("StateBlockManager_InvalidLineNum", resourceCulture);
+            }
+        }
     }
 }
