@@ -62,7 +62,7 @@ namespace Microsoft.ApplicationBlocks.Data
             }
             if (transaction.Connection == null)
             {
-                throw new ArgumentException("The transaction was rollbacked or commited, please provide an open transaction.", "transaction");
+                throw new ArgumentException("The transaction has already ended.", "transaction");
             }
             return transaction.Connection;
         }
