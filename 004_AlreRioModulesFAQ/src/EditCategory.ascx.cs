@@ -141,6 +141,8 @@ namespace AlreRio.Modules.FAQ
 
             // Deletes from the list data source are vetoed while the category is still in use.
             mCategoryListObjectDataSource.Deleting += new ObjectDataSourceMethodEventHandler(mCategoryListObjectDataSource_Deleting);
+            // The details view's Delete link goes through the other data source: the same veto.
+            mCategoryObjectDataSource.Deleting += new ObjectDataSourceMethodEventHandler(mCategoryListObjectDataSource_Deleting);
 
            #endregion
 

@@ -76,11 +76,37 @@ namespace DotNetNuke.Services.Localization
                 field.HeaderText = value;
         }
 
+        /// <summary>
+        /// A relative file ("./App_LocalResources/X.ascx.resx") lies in the folder of the module
+        /// control the page shows (the first one in its control tree).
+        /// </summary>
+        private static string ResolveRelative(string path)
+        {
+            if (path.StartsWith("~") || path.StartsWith("/"))
+                return path;
+            Page page = HttpContext.Current == null ? null : HttpContext.Current.Handler as Page;
+            Control module = page == null ? null : FindModule(page);
+            return VirtualPathUtility.Combine(module == null ? "~/" : module.TemplateSourceDirectory + "/", path);
+        }
+
+        private static Control FindModule(Control control)
+        {
+            if (control is Entities.Modules.PortalModuleBase)
+                return control;
+            foreach (Control child in control.Controls)
+            {
+                Control module = FindModule(child);
+                if (module != null)
+                    return module;
+            }
+            return null;
+        }
+
         private static Dictionary<string, string> GetResources(string resourceFile)
         {
             string path = resourceFile.EndsWith(".resx", StringComparison.OrdinalIgnoreCase) ? resourceFile : resourceFile + ".resx";
             if (HostingEnvironment.IsHosted)
-                path = HostingEnvironment.MapPath(path);
+                path = HostingEnvironment.MapPath(ResolveRelative(path));
             lock (mResources)
             {
                 Dictionary<string, string> resources;

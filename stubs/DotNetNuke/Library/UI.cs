@@ -84,6 +84,15 @@ namespace DotNetNuke.UI.Skins
         }
 
         /// <summary>
+        /// Whether the module has registered action handlers (the host page offers its actions
+        /// as postback links then).
+        /// </summary>
+        internal bool HasModuleActionEvent(int ModuleID)
+        {
+            return mActionEventListeners.ContainsKey(ModuleID);
+        }
+
+        /// <summary>
         /// Raises the handlers registered for the module; false when there are none.
         /// </summary>
         public bool RaiseModuleAction(ModuleInfo module, ModuleAction action)
@@ -156,10 +165,15 @@ namespace DotNetNuke.UI.WebControls
             return true;
         }
 
+        /// <summary>
+        /// Raises UpdateLabel; the label then shows the saved text, as it stands in the editor.
+        /// </summary>
         public void RaisePostDataChangedEvent()
         {
             if (UpdateLabel != null)
                 UpdateLabel(this, new DNNLabelEditEventArgs(mPostedText));
+            Controls.Clear();
+            Text = mPostedText;
         }
     }
 
