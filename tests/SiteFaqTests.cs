@@ -41,6 +41,8 @@ namespace AlreRio.Modules.Tests
             browser.Click(category);
             Assert.Equal(questions.Take(pageSize), Questions(browser));
             Assert.DoesNotContain(browser.Links(), l => SiteBrowser.LinkText(l) == "< Previous");
+            // The second FAQ module (tab 4), opened in another window, keeps its own list.
+            Assert.DoesNotContain(questions[0], Questions(new SiteBrowser(mSite.BaseUrl, browser).Get("/Default.aspx?tabid=4")));
             browser.Click("Next >");
             Assert.Equal(questions.Skip(pageSize), Questions(browser));
             Assert.DoesNotContain(browser.Links(), l => SiteBrowser.LinkText(l) == "Next >");

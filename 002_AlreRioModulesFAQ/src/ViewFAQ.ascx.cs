@@ -51,7 +51,7 @@ namespace AlreRio.Modules.FAQ
             {
                 if (headerTemplate == null)
                 {
-                    if (!String.IsNullOrEmpty((string)Settings["headertemplate"])) headerTemplate = (string)Settings["headertemplate"];
+                    if (Settings["headertemplate"] != null) headerTemplate = (string)Settings["headertemplate"];
                     else headerTemplate = "<div class='bgimage' style='background-image: url(../DesktopModules/AlreRio/FAQ/images/faq.jpg);'>" +
                      "<h1 class='hdrtext2'>FAQ</h1>" +
                      "</div>";
@@ -78,20 +78,20 @@ namespace AlreRio.Modules.FAQ
 
 
         /// <summary>
-        /// The result list lives in session under a fixed key, so it survives postbacks, while
-        /// PageIndex lives in view state. A missing entry yields a fresh empty list, which is not
-        /// stored.
+        /// The result list lives in session under a key of its module, so it survives postbacks,
+        /// while PageIndex lives in view state. A missing entry yields a fresh empty list, which is
+        /// not stored.
         /// </summary>
         private List<FAQInfo> FAQList
         {
             get
             {
-                if (Session["FAQList"] != null) return Session["FAQList"] as List<FAQInfo>;
+                if (Session["FAQList" + ModuleId] != null) return Session["FAQList" + ModuleId] as List<FAQInfo>;
                 else return new List<FAQInfo>();
             }
             set
             {
-                Session["FAQList"] = value;
+                Session["FAQList" + ModuleId] = value;
             }
         }
 

@@ -302,6 +302,9 @@ namespace AlreRio.Modules.CityTaxLocator
                 return;
             
             Search(mStateDropDown.Text, mCityTextBox.Text, mCodeTextBox.Text);
+            // InitInfo ran in Page_Load, before this search bound its results.
+            if (mDataDataList.Visible)
+                mAdditionResourceControl.Visible = false;
 
             SetComboIndex(mStateDropDown, mStateDropDown.Text);
         }	

@@ -52,12 +52,12 @@ namespace AlreRio.Modules.Glossary
         }
 
         /// <summary>
-        /// A term whose ModuleID differs from this module instance is foreign. A null term is not
-        /// foreign, so a missing term passes this check.
+        /// A term whose ModuleID differs from this module instance is foreign, and so is a missing
+        /// (null) term.
         /// </summary>
         private bool IsForeignGlossary(GlossaryInfo objGlossary)
         {
-            return objGlossary != null && objGlossary.ModuleID != ModuleId;
+            return objGlossary == null || objGlossary.ModuleID != ModuleId;
         }
 
         /// <summary>

@@ -127,8 +127,11 @@ namespace AlreRio.Modules.Glossary.Components
             // of the second rolls back the first.
             DeleteGlossaryCategoryByGlossary(glossaryID);
             var item = context.GlossaryInfos.SingleOrDefault(s => s.GlossaryID == glossaryID);
-            context.GlossaryInfos.DeleteOnSubmit(item);
-            context.SubmitChanges();
+            if (item != null)
+            {
+                context.GlossaryInfos.DeleteOnSubmit(item);
+                context.SubmitChanges();
+            }
         }
 
         public GlossaryCategoryInfo GetGlossaryCategory(long glossaryCategoryID)
@@ -172,8 +175,11 @@ namespace AlreRio.Modules.Glossary.Components
         public void DeleteGlossaryCategory(long glossaryCategoryID)
         {
             var item = context.GlossaryCategories.SingleOrDefault(s => s.GlossaryCategoryID == glossaryCategoryID);
-            context.GlossaryCategories.DeleteOnSubmit(item);
-            context.SubmitChanges();
+            if (item != null)
+            {
+                context.GlossaryCategories.DeleteOnSubmit(item);
+                context.SubmitChanges();
+            }
         }
 
         public void DeleteGlossaryCategoryByGlossary(long glossaryID)

@@ -58,13 +58,14 @@ namespace DotNetNuke.HostSite
 
         /// <summary>
         /// The host's tabs: tab id, name and the module's folder (app-relative). Module and
-        /// tab-module ids equal the tab id.
+        /// tab-module ids equal the tab id; tab 4 holds a second FAQ module.
         /// </summary>
         private static readonly string[][] sTabs =
         {
             new[] { "1", "FAQ", "~/DesktopModules/AlreRio/FAQ" },
             new[] { "2", "Glossary", "~/DesktopModules/AlreRio/Glossary" },
-            new[] { "3", "City Tax Locator", "~/DesktopModules/AlreRio.CityTaxLocator" }
+            new[] { "3", "City Tax Locator", "~/DesktopModules/AlreRio.CityTaxLocator" },
+            new[] { "4", "FAQ 2", "~/DesktopModules/AlreRio/FAQ" }
         };
 
         /// <summary>
