@@ -70,11 +70,11 @@ namespace AlreRio.Modules.CityTaxLocator
 
         private void ShowMessage(string str)
         {
-            var strHTML = new Label();
-            strHTML.CssClass = "Normal";
-            strHTML.Text = str;
+            var messageLabel = new Label();
+            messageLabel.CssClass = "Normal";
+            messageLabel.Text = str;
 
-            this.Controls.Add(strHTML);
+            this.Controls.Add(messageLabel);
         }
     }
 }

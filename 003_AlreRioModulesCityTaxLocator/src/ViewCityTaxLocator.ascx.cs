@@ -112,14 +112,14 @@ namespace AlreRio.Modules.CityTaxLocator
                 return false;
 
             var dataAvailable = false;
-            var recordBeFound = false;            
+            var multipleRecordsFound = false;            
 
             string strHTML = "";
             var controller = new CityTaxLocatorController();
             var values = controller.SearchCityTax(state, city, code);
 
             dataAvailable = values.Count > 0;
-            recordBeFound = values.Count > 1;
+            multipleRecordsFound = values.Count > 1;
 
             if (!dataAvailable)
             {
@@ -131,7 +131,7 @@ namespace AlreRio.Modules.CityTaxLocator
             }
             else
             {
-                if (recordBeFound)
+                if (multipleRecordsFound)
                 {
                     strHTML = Localization.GetString("RecordBeFoundMultiple.Prompt", this.LocalResourceFile);
                     ShowMessage(city, code, strHTML);

@@ -77,15 +77,15 @@ namespace AlreRio.Modules.Glossary
         private void PopulateTemplate()
         {
 
-            Label lbl = new Label();
-            lbl.Text = HeaderTemplate;
+            Label lblHeaderTemplate = new Label();
+            lblHeaderTemplate.Text = HeaderTemplate;
             mHeaderSettingPlaceHolder.Controls.Clear();
-            mHeaderSettingPlaceHolder.Controls.Add(lbl);
+            mHeaderSettingPlaceHolder.Controls.Add(lblHeaderTemplate);
 
-            Label lbl1 = new Label();
-            lbl1.Text = FooterTemplate;
+            Label lblFooterTemplate = new Label();
+            lblFooterTemplate.Text = FooterTemplate;
             mFooterSettingPlaceHolder.Controls.Clear();
-            mFooterSettingPlaceHolder.Controls.Add(lbl1);
+            mFooterSettingPlaceHolder.Controls.Add(lblFooterTemplate);
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace AlreRio.Modules.CityTaxLocator.Components
             private readonly long mEndLineOfStateBlock;
             private readonly long mStartLineOfStateBlock;
             private readonly long mStartLineNumOfCityRow;
-            private readonly long mEndLineNumOCityRowfRow;
+            private readonly long mEndLineNumOfCityRow;
             private readonly string mStateName;
             public StateBlock(long startLineOfStateBlock, long endLineOfStateBlock, string stateName)
             {
@@ -65,7 +65,7 @@ namespace AlreRio.Modules.CityTaxLocator.Components
                 this.mStateName = stateName;
                 // City rows start six lines below the block's start line.
                 this.mStartLineNumOfCityRow = this.mStartLineOfStateBlock + 6;
-                this.mEndLineNumOCityRowfRow = this.mEndLineOfStateBlock;
+                this.mEndLineNumOfCityRow = this.mEndLineOfStateBlock;
             }
             public long StartLineNumOfCityRow
             {
@@ -73,7 +73,7 @@ namespace AlreRio.Modules.CityTaxLocator.Components
             }
             public long EndLineNumOfCityRow
             {
-                get { return mEndLineNumOCityRowfRow; }
+                get { return mEndLineNumOfCityRow; }
             }
             public string StateName
             {

@@ -49,10 +49,10 @@ namespace AlreRio.Modules.CityTaxLocator.Controls
 
             Module = module;
 
-            CityTaxLocatorController collectController = new CityTaxLocatorController();
-            lblContent.EditEnabled = Module.IsEditable && collectController.GetCityTaxRecordCount() > 0;
+            CityTaxLocatorController controller = new CityTaxLocatorController();
+            lblContent.EditEnabled = Module.IsEditable && controller.GetCityTaxRecordCount() > 0;
 
-            CityTaxComment = collectController.GetCityTaxComment();
+            CityTaxComment = controller.GetCityTaxComment();
 
             //load resources
             if (lblContent.EditEnabled)

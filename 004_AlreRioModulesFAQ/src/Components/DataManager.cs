@@ -73,9 +73,9 @@ namespace AlreRio.Modules.FAQ.Components
         {
             // Reloads the stored FAQ; a missing row counts as stale as well as a differing
             // DateTimeStamp.
-            FAQInfo oldVacationPlan = this.GetFAQ(objFAQ.FAQID, objFAQ.ModuleID);
+            FAQInfo storedFAQ = this.GetFAQ(objFAQ.FAQID, objFAQ.ModuleID);
 
-            if (oldVacationPlan == null || oldVacationPlan.DateTimeStamp != objFAQ.DateTimeStamp)
+            if (storedFAQ == null || storedFAQ.DateTimeStamp != objFAQ.DateTimeStamp)
                 throw new ArgumentException(Strings.E_ConcurrencyException);
         }
 

@@ -131,8 +131,8 @@ namespace AlreRio.Modules.FAQ.Components
             }
             else
             {
-                SqlConnection tr = (SqlConnection)(DataConnection);
-                return SqlHelper.ExecuteReader(tr, GetFullyQualifiedName("GetFAQ"), fAQID, moduleId);
+                SqlConnection connection = (SqlConnection)(DataConnection);
+                return SqlHelper.ExecuteReader(connection, GetFullyQualifiedName("GetFAQ"), fAQID, moduleId);
             }
         }
 
@@ -145,8 +145,8 @@ namespace AlreRio.Modules.FAQ.Components
             }
             else
             {
-                SqlConnection tr = (SqlConnection)(DataConnection);
-                return SqlHelper.ExecuteReader(tr, GetFullyQualifiedName("ListFAQ"), moduleId);
+                SqlConnection connection = (SqlConnection)(DataConnection);
+                return SqlHelper.ExecuteReader(connection, GetFullyQualifiedName("ListFAQ"), moduleId);
             }
         }
 
@@ -180,8 +180,8 @@ namespace AlreRio.Modules.FAQ.Components
             }
             else
             {
-                SqlConnection tr = (SqlConnection)(DataConnection);
-                return SqlHelper.ExecuteReader(tr, GetFullyQualifiedName("GetFAQCategoryDefinition"), categoryDefinitionID);
+                SqlConnection connection = (SqlConnection)(DataConnection);
+                return SqlHelper.ExecuteReader(connection, GetFullyQualifiedName("GetFAQCategoryDefinition"), categoryDefinitionID);
             }
         }
 
@@ -225,8 +225,8 @@ namespace AlreRio.Modules.FAQ.Components
             }
             else
             {
-                SqlConnection tr = (SqlConnection)(DataConnection);
-                return SqlHelper.ExecuteReader(tr, GetFullyQualifiedName("GetFAQCategory"), fAQCategoryID);
+                SqlConnection connection = (SqlConnection)(DataConnection);
+                return SqlHelper.ExecuteReader(connection, GetFullyQualifiedName("GetFAQCategory"), fAQCategoryID);
             }
         }
 

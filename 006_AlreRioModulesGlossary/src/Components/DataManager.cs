@@ -184,8 +184,8 @@ namespace AlreRio.Modules.Glossary.Components
 
         public void DeleteGlossaryCategoryByGlossary(long glossaryID)
         {
-            var item = context.GlossaryCategories.Where(s => s.GlossaryID == glossaryID);
-            context.GlossaryCategories.DeleteAllOnSubmit(item);
+            var items = context.GlossaryCategories.Where(s => s.GlossaryID == glossaryID);
+            context.GlossaryCategories.DeleteAllOnSubmit(items);
             context.SubmitChanges();
         }
 
