@@ -110,15 +110,8 @@ namespace AlreRio.Modules.FAQ
 
         private void PopulateCategoryMenu()
         {
-            List<FAQCategoryDefinitionInfo> definitions = new List<FAQCategoryDefinitionInfo>();
             FAQController controller = new FAQController();
-
-            foreach (FAQCategoryDefinitionInfo definition in controller.GetAllFAQCategoryDefinitions())
-            {
-                definitions.Add(definition);
-            }
-
-            mCategoryList.DataSource = definitions;
+            mCategoryList.DataSource = controller.GetAllFAQCategoryDefinitions();
             mCategoryList.DataBind();
         }
 
@@ -286,8 +279,8 @@ namespace AlreRio.Modules.FAQ
 
                     // Filter is honoured only together with Category. A Category value that is not
                     // a number makes long.Parse throw, and that is handled by the catch below.
-                    if (Request.Params["Filter"] != null && Request.Params["Category"] != null) PopulateFAQByFilter(Request.Params["Filter"].ToString(), long.Parse(Request.Params["Category"].ToString()));
-                    else if (Request.Params["Category"] != null) PopulateFAQByCat(long.Parse(Request.Params["Category"].ToString()));
+                    if (Request.Params["Filter"] != null && Request.Params["Category"] != null) PopulateFAQByFilter(Request.Params["Filter"], long.Parse(Request.Params["Category"]));
+                    else if (Request.Params["Category"] != null) PopulateFAQByCat(long.Parse(Request.Params["Category"]));
                     else PopulateFAQByFilter("", 0);
                 }
             }

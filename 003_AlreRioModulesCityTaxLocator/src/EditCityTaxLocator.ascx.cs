@@ -37,9 +37,7 @@ namespace AlreRio.Modules.CityTaxLocator
         private void PopulateCityTaxLocator()
         {
             var controller = new CityTaxLocatorController();
-            var cityTax = new CityTaxInfo();
-
-            cityTax = controller.GetCityTaxByID(CityTaxID);
+            var cityTax = controller.GetCityTaxByID(CityTaxID);
             if (cityTax != null)
             {
                 mStateTextBox.Text = cityTax.State;

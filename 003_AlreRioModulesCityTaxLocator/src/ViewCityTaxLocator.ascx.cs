@@ -206,7 +206,7 @@ namespace AlreRio.Modules.CityTaxLocator
                 var strShow = Localization.GetString("Update.Prompt", this.LocalResourceFile);
 
                 mLastUpdatePrompt.InnerHtml = String.Format(strShow, comment.LastUpdate.ToLongDateString());
-                if (!mDataDataList.Visible && !mDataDataList.Visible)
+                if (!mDataDataList.Visible)
                     mAdditionResourceControl.ShowMessage(this);
                 else
                     mAdditionResourceControl.Visible = false;

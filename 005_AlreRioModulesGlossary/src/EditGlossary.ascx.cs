@@ -81,7 +81,6 @@ namespace AlreRio.Modules.Glossary
                 }
             }
             mTermTextBox.Text = objGlossary.Term;
-            objGlossary.Term = mTermTextBox.Text;
             mDefinitionTextBox.Text = objGlossary.Definition;
         }
         /// <summary>

@@ -96,8 +96,7 @@ namespace AlreRio.Modules.Glossary
         private void PopulateCategoryCombo()
         {
             GlossaryController _GlossaryController = new GlossaryController();
-            List<GlossaryCategoryDefinitionInfo> _GlossaryCategoryDefinitionInfos = new List<GlossaryCategoryDefinitionInfo>();
-            _GlossaryCategoryDefinitionInfos = _GlossaryController.ListGlossaryCategoryDefinition();
+            List<GlossaryCategoryDefinitionInfo> _GlossaryCategoryDefinitionInfos = _GlossaryController.ListGlossaryCategoryDefinition();
 
             mCategoryDropDownList.Items.Add(new ListItem(Localization.GetString("AllCategory.Text", this.LocalResourceFile), "0"));
 
@@ -254,9 +253,9 @@ namespace AlreRio.Modules.Glossary
                     // "A" when no Category is given. A non-numeric Category makes long.Parse
                     // throw, and the catch below handles it.
                     if (Request.Params["Letter"] != null)
-                        PopulateGlossaryByLetter(Request.Params["Letter"].ToString());
+                        PopulateGlossaryByLetter(Request.Params["Letter"]);
                     else if (Request.Params["Filter"] != null && Request.Params["Category"] != null)
-                        PopulateGlossaryByFilter(Request.Params["Filter"].ToString(), long.Parse(Request.Params["Category"].ToString()));
+                        PopulateGlossaryByFilter(Request.Params["Filter"], long.Parse(Request.Params["Category"]));
                     else if (Request.Params["Category"] == null)
                         PopulateGlossaryByLetter("A");
                 }

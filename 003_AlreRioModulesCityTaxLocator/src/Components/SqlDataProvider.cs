@@ -145,21 +145,21 @@ namespace AlreRio.Modules.CityTaxLocator.Components
         {
             SqlConnection cnn = (SqlConnection)DataConnection;
             string spName = GetFullyQualifiedName("SearchCityTaxByCity");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName, state, city);
+            return SqlHelper.ExecuteReader(cnn, spName, state, city);
         }
 
         public override IDataReader SearchCityTaxByCode(string localCD)
         {
             SqlConnection cnn = (SqlConnection)DataConnection;
             string spName = GetFullyQualifiedName("SearchCityTaxByCode");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName, localCD);
+            return SqlHelper.ExecuteReader(cnn, spName, localCD);
         }
 
         public override IDataReader SearchCityTaxStates()
         {            
             SqlConnection cnn = (SqlConnection)DataConnection;
             string spName = GetFullyQualifiedName("SearchCityTaxStates");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName);
+            return SqlHelper.ExecuteReader(cnn, spName);
         }
 
 
@@ -167,14 +167,14 @@ namespace AlreRio.Modules.CityTaxLocator.Components
         {
             SqlConnection cnn = (SqlConnection)DataConnection;
             string spName = GetFullyQualifiedName("GetAllCityTax");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName);
+            return SqlHelper.ExecuteReader(cnn, spName);
         }
 
         public override IDataReader GetCityTaxByID(long cityTaxID)
         {
             SqlConnection cnn = (SqlConnection)DataConnection;
             string spName = GetFullyQualifiedName("GetCityTaxByID");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName, cityTaxID);
+            return SqlHelper.ExecuteReader(cnn, spName, cityTaxID);
         }
 
         public override int SearchCityTaxCount()
@@ -215,7 +215,7 @@ namespace AlreRio.Modules.CityTaxLocator.Components
         {
             SqlConnection cnn = (SqlConnection)DataConnection; 
             string spName = GetFullyQualifiedName("SearchCityTaxComment");
-            return (IDataReader)SqlHelper.ExecuteReader(cnn, spName);
+            return SqlHelper.ExecuteReader(cnn, spName);
         }
         #endregion
         #endregion

@@ -106,7 +106,6 @@ namespace AlreRio.Modules.FAQ.Components
 
         public List<FAQInfo> SearchFAQ(string filter, int moduleID)
         {     
-            string objFAQ = filter;
             DataProvider provider = DataProvider.Instance();
             provider.OpenConnection();
             try
@@ -122,7 +121,6 @@ namespace AlreRio.Modules.FAQ.Components
 
         public List<FAQInfo> SearchFAQByFilter(string filter, long categoryID, int moduleID)
         {
-            string objFAQ = filter;
             DataProvider provider = DataProvider.Instance();
             provider.OpenConnection();
             try
