@@ -52,9 +52,7 @@ namespace AlreRio.Modules.FAQ
                 if (headerTemplate == null)
                 {
                     if (Settings["headertemplate"] != null) headerTemplate = (string)Settings["headertemplate"];
-                    else headerTemplate = "<div class='bgimage' style='background-image: url(../DesktopModules/AlreRio/FAQ/images/faq.jpg);'>" +
-                     "<h1 class='hdrtext2'>FAQ</h1>" +
-                     "</div>";
+                    else headerTemplate = FAQController.HeaderTemplate;
                 }
                 return headerTemplate;
             }
@@ -330,10 +328,10 @@ namespace AlreRio.Modules.FAQ
             {
                 ModuleActionCollection Actions = new ModuleActionCollection();
                 Actions.Add(GetNextActionID(),
-                    Localization.GetString("AddContent.Action", this.LocalResourceFile), "AddContent.Action", "", "",
+                    Localization.GetString("AddContent.Action", this.LocalResourceFile), ModuleActionType.AddContent, "", "",
                     EditUrl(), false, SecurityAccessLevel.Edit, true, false);
                 Actions.Add(GetNextActionID(),
-                    Localization.GetString("ContentOptions.Action", this.LocalResourceFile), "AddContent.Action", "", "",
+                    Localization.GetString("ContentOptions.Action", this.LocalResourceFile), ModuleActionType.AddContent, "", "",
                     EditUrl("EditCategory"), false, SecurityAccessLevel.Edit, true, false);
                 return Actions;
             }
