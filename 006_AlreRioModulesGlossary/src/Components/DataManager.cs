@@ -4,7 +4,6 @@ using System.Linq;
 using BrandonHaynes.ModelAdapter;
 using DotNetNuke.Common.Utilities;
 using System.Linq.Expressions;
-using BrandonHaynes.ModelAdapter;
 namespace AlreRio.Modules.Glossary.Components
 {
     /// <summary>
