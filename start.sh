@@ -73,7 +73,7 @@ stale() {  # stale OUTPUT SOURCE...: the output is missing or a source is newer
 }
 
 needs_build() {
-    stale "$BIN_DIR/AlreRio.Modules.dll" "$ROOT"/00*/src "$ROOT/AlreRio.Modules.csproj" \
+    stale "$BIN_DIR/AlreRio.Modules.dll" "$ROOT/AlreRio" "$ROOT/AlreRio.Modules.csproj" \
         || stale "$ROOT/stubs/DotNetNuke/bin/$CONFIGURATION/net48/DotNetNuke.dll" "$ROOT/stubs/DotNetNuke" \
         || stale "$ROOT/stubs/ApplicationBlocks/bin/$CONFIGURATION/net48/Microsoft.ApplicationBlocks.Data.dll" "$ROOT/stubs/ApplicationBlocks" \
         || stale "$ROOT/stubs/ModelAdapter/bin/$CONFIGURATION/net48/BrandonHaynes.ModelAdapter.dll" "$ROOT/stubs/ModelAdapter" \
@@ -88,7 +88,7 @@ elif [ "$BUILD" = "auto" ] && needs_build; then
     dotnet build "$ROOT/stubs/SqlServer/SqlServer.csproj" -c "$CONFIGURATION" -nologo -v quiet
 fi
 
-# Assemble the site: host files, libraries, and each module's non-code files from its parts.
+# Assemble the site: host files, libraries, and each module's non-code files from its folder.
 rm -rf "$SITE_DIR/bin" "$SITE_DIR/DesktopModules"
 mkdir -p "$SITE_DIR/bin" "$SITE_DIR/logs" "$SITE_DIR/tmp"
 for file in "$ROOT"/stubs/DotNetNuke/Site/*; do
@@ -100,17 +100,15 @@ for lib in $LIBS; do
     if [ -f "$BIN_DIR/$lib.pdb" ]; then cp "$BIN_DIR/$lib.pdb" "$SITE_DIR/bin/"; fi
 done
 
-copy_part() {  # copy_part PART DEST: the part's src files other than code, keeping their folders
+copy_module() {  # copy_module MODULE DEST: the module's files other than code, keeping their folders
     local dest=$SITE_DIR/DesktopModules/$2
     mkdir -p "$dest"
-    (cd "$ROOT/$1/src" && find . -type f ! -name '*.cs' ! -path './AlreRio/Modules/Resource/*' -print0 | tar --null -cf - -T -) \
+    (cd "$ROOT/AlreRio/Modules/$1" && find . -type f ! -name '*.cs' -print0 | tar --null -cf - -T -) \
         | (cd "$dest" && tar -xf -)
 }
-copy_part 002_AlreRioModulesFAQ AlreRio/FAQ
-copy_part 004_AlreRioModulesFAQ AlreRio/FAQ
-copy_part 005_AlreRioModulesGlossary AlreRio/Glossary
-copy_part 006_AlreRioModulesGlossary AlreRio/Glossary
-copy_part 003_AlreRioModulesCityTaxLocator AlreRio.CityTaxLocator
+copy_module FAQ AlreRio/FAQ
+copy_module Glossary AlreRio/Glossary
+copy_module CityTaxLocator AlreRio.CityTaxLocator
 
 # The SQL Server replacement; it prints LISTENING <port> when ready.
 : > "$SITE_DIR/logs/sqlserver.log"

@@ -15,7 +15,7 @@ namespace AlreRio.Modules.Tests
     [Collection("Site")]
     public class CityTaxSiteTests
     {
-        private const string Part = "003_AlreRioModulesCityTaxLocator";
+        private const string Module = "CityTaxLocator";
         private const string View = "/Default.aspx?tabid=3";
         private readonly SiteFixture mSite;
         private readonly string mSample;
@@ -23,7 +23,7 @@ namespace AlreRio.Modules.Tests
         public CityTaxSiteTests(SiteFixture site)
         {
             mSite = site;
-            mSample = File.ReadAllText(Path.Combine(site.Root, Part, "src", "data", "CityTaxSample.txt"));
+            mSample = File.ReadAllText(Path.Combine(site.Root, "AlreRio", "Modules", Module, "data", "CityTaxSample.txt"));
         }
 
         [Fact]
@@ -189,7 +189,7 @@ namespace AlreRio.Modules.Tests
 
         private string Resource(string control, string key)
         {
-            return mSite.Resource(Part, control, key);
+            return mSite.Resource(Module, control, key);
         }
 
         /// <summary>

@@ -24,9 +24,9 @@ namespace AlreRio.Modules.Tests
         {
             Start();
             string root = RepositoryRoot();
-            ScriptInstaller.Install("FAQ", Path.Combine(root, "004_AlreRioModulesFAQ/src/01.00.00.SqlDataProvider"));
-            ScriptInstaller.Install("Glossary", Path.Combine(root, "005_AlreRioModulesGlossary/src/01.00.00.SqlDataProvider"));
-            ScriptInstaller.Install("CityTaxLocator", Path.Combine(root, "003_AlreRioModulesCityTaxLocator/src/01.00.00.SqlDataProvider"));
+            ScriptInstaller.Install("FAQ", Path.Combine(root, "AlreRio/Modules/FAQ/01.00.00.SqlDataProvider"));
+            ScriptInstaller.Install("Glossary", Path.Combine(root, "AlreRio/Modules/Glossary/01.00.00.SqlDataProvider"));
+            ScriptInstaller.Install("CityTaxLocator", Path.Combine(root, "AlreRio/Modules/CityTaxLocator/01.00.00.SqlDataProvider"));
         }
 
         /// <summary>

@@ -135,7 +135,7 @@ namespace AlreRio.Modules.Tests
             mBrowser.Get(View).Click("Edit Categories");
             Assert.Contains("<th scope=\"col\">Category</th>", mBrowser.Html);
             mBrowser.Click("Add category");
-            Assert.Contains(mSite.Resource("005_AlreRioModulesGlossary", "EditCategory", "requiredValidatorCategory.ErrorMessage"), mBrowser.Html);
+            Assert.Contains(mSite.Resource("Glossary", "EditCategory", "requiredValidatorCategory.ErrorMessage"), mBrowser.Html);
             int rows = Regex.Matches(mBrowser.Html, "Select\\$").Count;
             Assert.Equal(rows, Regex.Matches(mBrowser.Click("Insert", Values("txtCategoryName", "")).Html, "Select\\$").Count);
 

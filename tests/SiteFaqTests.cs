@@ -26,7 +26,7 @@ namespace AlreRio.Modules.Tests
         [Fact]
         public void BrowsesPageByPageAndByCategoryFromTheMenu()
         {
-            int pageSize = int.Parse(mSite.Resource("002_AlreRioModulesFAQ", "ViewFAQ", "Record.Count"));
+            int pageSize = int.Parse(mSite.Resource("FAQ", "ViewFAQ", "Record.Count"));
             SiteBrowser browser = new SiteBrowser(mSite.BaseUrl);
             string category = mTag + " paging";
             AddCategory(browser, category);
@@ -149,7 +149,7 @@ namespace AlreRio.Modules.Tests
             SiteBrowser browser = new SiteBrowser(mSite.BaseUrl);
             string red = mTag + " red", blue = mTag + " blue", green = mTag + " green", used = mTag + " used";
             browser.Get(View).Click("Categories").Click("Add Category");
-            Assert.Contains(mSite.Resource("004_AlreRioModulesFAQ", "EditCategory", "requiredValidatorCategory.ErrorMessage"), browser.Html);
+            Assert.Contains(mSite.Resource("FAQ", "EditCategory", "requiredValidatorCategory.ErrorMessage"), browser.Html);
             int rows = Regex.Matches(browser.Html, "Select\\$").Count;
             browser.Click("Insert", new Dictionary<string, string> { { browser.Field("txtCategoryName"), "" } });
             Assert.Equal(rows, Regex.Matches(browser.Html, "Select\\$").Count);
@@ -171,7 +171,7 @@ namespace AlreRio.Modules.Tests
             AddFaq(browser, mTag + " in use", "Yes.", used);
             browser.Get(View).Click("Categories");
             SelectCategory(browser, used);
-            string prompt = mSite.Resource("004_AlreRioModulesFAQ", "EditCategory", "RefereceCategoryPromptMessage.Text");
+            string prompt = mSite.Resource("FAQ", "EditCategory", "RefereceCategoryPromptMessage.Text");
             Assert.Contains("confirm('" + prompt + "')", HttpUtility.HtmlDecode(DeleteLink(browser).Groups["attributes"].Value));
             browser.Click("Delete");
             Assert.Contains(">" + used + "<", browser.Html);
